@@ -31,6 +31,15 @@ namespace DownloadImages
         }
     }
 
+    public enum SortTypes
+    {
+        NoSorting,
+        ImageSize,
+        FileSize,
+        Similar,
+        ImageToFileSizeRatio
+    }
+
     public class SampleComparer : IComparer
     {
         private SortTypes m_sorttype;

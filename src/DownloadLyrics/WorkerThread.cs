@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using DownloadImages;
 //Worker Thread
 namespace DownloadLyrics
 {

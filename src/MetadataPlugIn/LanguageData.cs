@@ -54,10 +54,10 @@ namespace MetadataPlugIn
             {
                 int retval = -1;
                 string langstr = GetTranslation(3);
-                // Entry 3 holds the language code as hex; if missing or unparsable TryParse leaves
-                // 0, not -1.
-                int.TryParse(langstr, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out retval);
-                return retval;
+                // Entry 3 holds the language code as hex; if missing or unparsable the code is -1.
+                if (int.TryParse(langstr, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out retval))
+                    return retval;
+                return -1;
             }
         }
 
