@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Threading;
+using System.Windows.Forms;
 using DownloadImages;
 using LocalWeb;
 using Xunit;
@@ -84,5 +85,31 @@ public class ShopTests
         // An address the stand-in doesn't list would throw if it were fetched.
         provider.ProviderObject.ProcessWorkItem(new WorkItem(provider.ProviderObject, "http://unlisted/a.jpg", WorkLevel.ImageDownload, page.Version));
         Assert.Null(worker.GetNextWorkItem());
+    }
+
+    [Fact]
+    public void TheDialogShowsTheChosenShopsCovers()
+    {
+        ShowImages dialog = new ShowImages(Term);
+        dialog.m_sort.SelectedItem = SortTypes.ImageSize;
+        dialog.Show();
+        Assert.Equal(new[] { "https://m.media-amazon.com/images/I/71aX.jpg", "https://m.media-amazon.com/images/I/51cZ.jpg", "https://m.media-amazon.com/images/I/61bY.jpg" }, Previews(dialog));
+        dialog.m_providers[2].Button.PerformClick();
+        Assert.Equal(new[] { "https://lastfm-img2.akamaized.net/i/u/800s/9a1.jpg", "https://lastfm-img2.akamaized.net/i/u/800s/9c3.jpg", "https://lastfm-img2.akamaized.net/i/u/800s/9b2.jpg" }, Previews(dialog));
+        dialog.Close();
+    }
+
+    // The addresses of the dialog's previews, in their order, once three have arrived.
+    static List<string> Previews(ShowImages dialog)
+    {
+        for (int n = 0; n < 500 && dialog.m_previews.Controls.Count < 3; n++)
+        {
+            Application.DoEvents();
+            Thread.Sleep(20);
+        }
+        List<string> urls = new List<string>();
+        foreach (ImagePreview preview in dialog.m_previews.Controls)
+            urls.Add(preview.Image.URL);
+        return urls;
     }
 }

@@ -6,6 +6,117 @@ using System.Collections;
 
 namespace DownloadImages
 {
+    /// <summary>
+    /// The dialog of the cover search: a button per shop, the choice of sorting, and the previews
+    /// of the covers found at the shop chosen last.
+    /// </summary>
+    public class ShowImages : Form
+    {
+        private string m_searchterm;
+        private LocationWorker m_locworker = new LocationWorker();
+        private SimilarImageListHandler m_similar_handler = new SimilarImageListHandler();
+        internal List<ImageProvider> m_providers = new List<ImageProvider>();
+        internal ComboBox m_sort = new ComboBox();
+        internal FlowLayoutPanel m_previews = new FlowLayoutPanel();
+
+        public ShowImages(string searchterm)
+        {
+            m_searchterm = searchterm;
+            Text = searchterm;
+            Size = new System.Drawing.Size(720, 520);
+            FlowLayoutPanel buttons = new FlowLayoutPanel();
+            buttons.Dock = DockStyle.Top;
+            buttons.AutoSize = true;
+            AddProvider(buttons, "USAmazon", new USAmazonDownloader(m_locworker));
+            AddProvider(buttons, "BuecherDE", new BuecherDEDownloader(m_locworker));
+            AddProvider(buttons, "LastFM", new LastFMDownloader(m_locworker));
+            AddProvider(buttons, "MioMusik", new MioMusikDownloader(m_locworker));
+            AddProvider(buttons, "PriceministerES", new PriceministerESDownloader(m_locworker));
+            AddProvider(buttons, "Walmart", new WalmartDownloader(m_locworker));
+            m_sort.DropDownStyle = ComboBoxStyle.DropDownList;
+            foreach (SortTypes type in Enum.GetValues(typeof(SortTypes)))
+                m_sort.Items.Add(type);
+            m_sort.SelectedItem = SortTypes.Similar;
+            m_sort.SelectedIndexChanged += new EventHandler(SortChanged);
+            buttons.Controls.Add(m_sort);
+            m_previews.Dock = DockStyle.Fill;
+            m_previews.AutoScroll = true;
+            Controls.Add(m_previews);
+            Controls.Add(buttons);
+            m_locworker.ImageDownloaded += new Action<InternetImage>(ImageDownloaded);
+        }
+
+        private void AddProvider(Control buttons, string name, ImageDownloader downloader)
+        {
+            ImageProvider provider = new ImageProvider();
+            provider.ProviderName = name;
+            provider.ProviderObject = downloader;
+            provider.Button = new ProviderButton();
+            provider.Button.Provider = provider;
+            provider.Button.Text = name;
+            provider.Button.AutoSize = true;
+            provider.Button.Click += new EventHandler(ProviderButtonClick);
+            buttons.Controls.Add(provider.Button);
+            m_providers.Add(provider);
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            m_locworker.Start(4);
+            Search(m_providers[0]);
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            m_locworker.Stop();
+            base.OnFormClosed(e);
+        }
+
+        private void ProviderButtonClick(object sender, EventArgs e)
+        {
+            Search(((ProviderButton)sender).Provider);
+        }
+
+        private void Search(ImageProvider provider)
+        {
+            // Work still queued for the shop shown before is dropped.
+            foreach (ImageProvider p in m_providers)
+                p.IncreaseProviderObjectsCurrentVersion();
+            while (m_previews.Controls.Count > 0)
+                m_previews.Controls[0].Dispose();
+            m_similar_handler = new SimilarImageListHandler();
+            provider.ProviderObject.SearchTerm = m_searchterm;
+        }
+
+        // Called on a worker thread.
+        private void ImageDownloaded(InternetImage image)
+        {
+            BeginInvoke(new Action<InternetImage>(AddPreview), image);
+        }
+
+        private void AddPreview(InternetImage image)
+        {
+            m_similar_handler.AddImage(image);
+            m_previews.Controls.Add(new ImagePreview(image));
+            SortPreviews();
+        }
+
+        private void SortChanged(object sender, EventArgs e)
+        {
+            SortPreviews();
+        }
+
+        private void SortPreviews()
+        {
+            ImagePreview[] previews = new ImagePreview[m_previews.Controls.Count];
+            m_previews.Controls.CopyTo(previews, 0);
+            Array.Sort(previews, new SampleComparer((SortTypes)m_sort.SelectedItem, m_similar_handler));
+            for (int n = 0; n < previews.Length; n++)
+                m_previews.Controls.SetChildIndex(previews[n], n);
+        }
+    }
+
     public class ImageProvider
     {
         public ProviderButton Button;
