@@ -7,31 +7,28 @@ using Xunit;
 
 public class CoverTests
 {
-    // A cover of two halves; shade scales its colours.
-    internal static InternetImage Cover(Color left, Color right, int size, double shade)
+    // A cover of two halves, padded to fileSize bytes; the decoder stops at the picture's end.
+    static InternetImage Cover(Color left, Color right, int size, int fileSize)
     {
         using (Bitmap bm = new Bitmap(size, size))
         using (Graphics g = Graphics.FromImage(bm))
         using (MemoryStream ms = new MemoryStream())
         {
-            g.FillRectangle(new SolidBrush(Shade(left, shade)), 0, 0, size / 2, size);
-            g.FillRectangle(new SolidBrush(Shade(right, shade)), size / 2, 0, size - size / 2, size);
+            g.FillRectangle(new SolidBrush(left), 0, 0, size / 2, size);
+            g.FillRectangle(new SolidBrush(right), size / 2, 0, size - size / 2, size);
             bm.Save(ms, ImageFormat.Png);
-            return new InternetImage("http://covers/" + size, ms.ToArray());
+            byte[] data = ms.ToArray();
+            Array.Resize(ref data, Math.Max(fileSize, data.Length));
+            return new InternetImage("http://covers/" + size, data);
         }
-    }
-
-    static Color Shade(Color c, double shade)
-    {
-        return Color.FromArgb((int)(c.R * shade), (int)(c.G * shade), (int)(c.B * shade));
     }
 
     [Fact]
     public void AlikeCoversLeadTheImageList()
     {
-        InternetImage other = Cover(Color.Blue, Color.Yellow, 40, 1.0);
-        InternetImage common = Cover(Color.Red, Color.White, 50, 1.0);
-        InternetImage darker = Cover(Color.Red, Color.White, 60, 0.9);
+        InternetImage other = Cover(Color.Blue, Color.Yellow, 40, 0);
+        InternetImage common = Cover(Color.Red, Color.White, 50, 0);
+        InternetImage darker = Cover(Color.FromArgb(230, 0, 0), Color.FromArgb(230, 230, 230), 60, 0);
         SimilarImageListHandler handler = new SimilarImageListHandler();
         handler.AddImage(other);
         handler.AddImage(common);
@@ -39,28 +36,13 @@ public class CoverTests
         Assert.Equal(new[] { common, darker, other }, handler.ImageList);
     }
 
-    // Pads the encoded picture to fileSize bytes; the decoder stops at the picture's end.
-    static ImagePreview Preview(Color left, int size, int fileSize)
-    {
-        byte[] data = new byte[fileSize];
-        using (Bitmap bm = new Bitmap(size, size))
-        using (Graphics g = Graphics.FromImage(bm))
-        using (MemoryStream ms = new MemoryStream())
-        {
-            g.FillRectangle(new SolidBrush(left), 0, 0, size / 2, size);
-            bm.Save(ms, ImageFormat.Png);
-            ms.ToArray().CopyTo(data, 0);
-        }
-        return new ImagePreview(new InternetImage("http://covers/" + size, data));
-    }
-
     [Fact]
     public void SampleComparerSortsPreviews()
     {
         // Pixel sizes 2500, 3600, 1600; file sizes 8000, 2000, 4000; ratios 320, 1843, 409.
-        ImagePreview c = Preview(Color.Red, 50, 8000);
-        ImagePreview b = Preview(Color.Blue, 60, 2000);
-        ImagePreview a = Preview(Color.Red, 40, 4000);
+        ImagePreview c = new ImagePreview(Cover(Color.Red, Color.White, 50, 8000));
+        ImagePreview b = new ImagePreview(Cover(Color.Blue, Color.Yellow, 60, 2000));
+        ImagePreview a = new ImagePreview(Cover(Color.Red, Color.White, 40, 4000));
         SimilarImageListHandler handler = new SimilarImageListHandler();
         handler.AddImage(a.Image);
         handler.AddImage(b.Image);
