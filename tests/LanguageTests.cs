@@ -23,6 +23,7 @@ public class LanguageTests
         Assert.Equal(0x409, data.LanguageCode);
         Assert.Equal("en-US", data.LanguageIdentifier);
         Assert.Equal(-1, Load("2 = \"English\"\n").LanguageCode);
+        Assert.Null(Load("1 = 2\n2 = 3\n3 = 1\n").GetTranslation(1));
     }
 
     [Fact]

@@ -33,9 +33,13 @@ namespace DownloadImages
                     max = list[n];
                 }
             }
+            if (max == 0)
+            {
+                // An all-black image has nothing to scale and stays all zero.
+                return;
+            }
             for (n = 0; n < 16 * 16 * 3; n++)
             {
-                // An all-black image leaves max at 0, and this division then throws.
                 list[n] = (short)((list[n] * 255) / max);
             }
         }

@@ -79,19 +79,36 @@ namespace MetadataPlugIn
 
         public string GetTranslation(int id)
         {
-            if (m_ids.Contains(id))
+            return GetTranslation(id, new List<int>());
+        }
+
+        /// <summary>
+        /// Visits each ID once per lookup, so a chain of references that loops back gives null, as
+        /// a reference to a missing ID does.
+        /// </summary>
+        private string GetTranslation(int id, List<int> visited)
+        {
+            if (m_ids.Contains(id) && !visited.Contains(id))
             {
+                visited.Add(id);
                 foreach (TranslationElement element in m_languagedata)
                 {
                     if (element.ID == id)
                     {
                         if (element.Translation == null)
                         {
-                            // A null text follows RefID; a chain of references that loops back
-                            // recurses without end.
-                            return GetTranslation(element.RefID);
+                            // A null text follows RefID; where that gives no text, a later entry
+                            // with the same ID may still answer.
+                            string referred = GetTranslation(element.RefID, visited);
+                            if (referred != null)
+                            {
+                                return referred;
+                            }
                         }
-                        return element.Translation;
+                        else
+                        {
+                            return element.Translation;
+                        }
                     }
                 }
             }
