@@ -221,7 +221,7 @@ namespace MetadataPlugIn
         {
             int linenr = 1;
             m_filename = filename;
-            string nottimesstring = '\uE001'.ToString();
+            string quotereplacer = '\uE001'.ToString();
             using (System.IO.StreamReader MyFile = new System.IO.StreamReader(folder + "\\" + filename))
             {
                 string myString = MyFile.ReadToEnd();
@@ -236,7 +236,7 @@ namespace MetadataPlugIn
                     string line = oline.Trim();
                     // Escaped quotes are replaced before comment search and splitting, so they
                     // neither end a string nor hide a '#'.
-                    line = line.Replace("\\\"", nottimesstring);
+                    line = line.Replace("\\\"", quotereplacer);
                     int commentstart = FindComment( ref line );
                     if (commentstart >= 0)
                     {
