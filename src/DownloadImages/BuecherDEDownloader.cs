@@ -19,13 +19,10 @@ namespace DownloadImages
         protected string GetSearchURL(string searchterm)
         {
             string param = "query=" + ReplaceAndCharacter(m_searchtext) + "&results=15";
-            byte[] toEncodeAsBytes;
-            toEncodeAsBytes = Encoding.UTF8.GetBytes(param);
-            string returnValue;
             // The shop expects the query string Base64-encoded as a path segment, so
             // "query=...&results=15" never appears in clear in the URL.
-            returnValue = Convert.ToBase64String(toEncodeAsBytes);
-            return "https://www.buecher.de/ni/search_search/quick_search/q/" + returnValue + "/receiver_object/shop_search_quicksearch/";
+            string encodedparam = Convert.ToBase64String(Encoding.UTF8.GetBytes(param));
+            return "https://www.buecher.de/ni/search_search/quick_search/q/" + encodedparam + "/receiver_object/shop_search_quicksearch/";
         }
 
         override public string SearchTerm

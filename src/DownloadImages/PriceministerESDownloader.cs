@@ -19,8 +19,7 @@ namespace DownloadImages
 		{
 			set
 			{
-				string st = value;
-				string url = GetSearchURL(st);
+				string url = GetSearchURL(value);
 				AddWorkItem(new WorkItem(this, url, WorkLevel.MainSearchPage, CurrentVersion));
 			}
 		}

@@ -21,8 +21,7 @@ namespace DownloadImages
         {
             set
             {
-                string term = value;
-                string url = GetSearchURL( term );
+                string url = GetSearchURL( value );
                 // The version is stamped at the time the term is set, so its results can be told
                 // apart from those of a term set later.
                 AddWorkItem( new WorkItem( this, url, WorkLevel.MainSearchPage, CurrentVersion ) );
